@@ -45,7 +45,7 @@ internal partial class Module1
     [DllImport("SSLAPI", EntryPoint = "#4208", SetLastError = true, CallingConvention = CallingConvention.Cdecl), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
     public unsafe extern static sbyte* SSL_CIPHER_get_version(ssl_cipher_st* p0);
 
-    [DllImport("SSLAPI", EntryPoint = "#4212", SetLastError = true, CallingConvention = CallingConvention.Cdecl), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
+    [DllImport("SSLAPI", EntryPoint = "#4213", SetLastError = true, CallingConvention = CallingConvention.Cdecl), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
     public unsafe extern static ssl_cipher_st* SSL_get_current_cipher(ssl_st* p0);
 
     [DllImport("SSLAPI", EntryPoint = "#4210", SetLastError = true, CallingConvention = CallingConvention.Cdecl), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
@@ -183,7 +183,7 @@ internal partial class Module1
     [DllImport("CRYPTO", EntryPoint = "#313", SetLastError = true, CallingConvention = CallingConvention.Cdecl), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
     public unsafe extern static bignum_st* BN_copy(bignum_st* p0, bignum_st* p1);
 
-    [DllImport("CRYPTO", EntryPoint = "#315", SetLastError = true, CallingConvention = CallingConvention.Cdecl), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
+    [DllImport("CRYPTO", EntryPoint = "#314", SetLastError = true, CallingConvention = CallingConvention.Cdecl), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
     public unsafe extern static void BN_free(bignum_st* p0);
 
     [DllImport("CRYPTO", EntryPoint = "#316", SetLastError = true, CallingConvention = CallingConvention.Cdecl), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
@@ -195,7 +195,7 @@ internal partial class Module1
     [DllImport("CRYPTO", EntryPoint = "#661", SetLastError = true, CallingConvention = CallingConvention.Cdecl), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
     public unsafe extern static bio_method_st* BIO_s_mem();
 
-    [DllImport("CRYPTO", EntryPoint = "#664", SetLastError = true, CallingConvention = CallingConvention.Cdecl), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
+    [DllImport("CRYPTO", EntryPoint = "#665", SetLastError = true, CallingConvention = CallingConvention.Cdecl), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
     public unsafe extern static bio_st* BIO_new(bio_method_st* p0);
 
     [DllImport("msvcr120", EntryPoint = "__CxxUnregisterExceptionObject", SetLastError = true, CallingConvention = CallingConvention.Cdecl), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
@@ -241,10 +241,10 @@ internal partial class Module1
     public unsafe extern static x509_st* d2i_X509(x509_st** p0, byte** p1, int p2);
 
     [DllImport("SSLAPI", EntryPoint = "#3481", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void FtpStatsCall1(CFTPStats* p0);
+    public unsafe extern static void IncNetErrors(CFTPStats* p0);
 
     [DllImport("SSLAPI", EntryPoint = "#3484", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void FtpStatsCall2(CFTPStats* p0);
+    public unsafe extern static void IncProtocolErrors(CFTPStats* p0);
 
     [DllImport("SSLAPI", EntryPoint = "#3471", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
     public unsafe extern static CSessionQuotaUsage* CreateSessionQuotaUsage(CSessionQuotaMgr* p0, IFTPHost* p1, IFTPUser* p2, IFTPQuotaUsageInfo* p3, uint p4, ulong p5, uint p6, ulong p7);
@@ -285,6 +285,7 @@ internal partial class Module1
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
     public extern static int GetDaysRemaining();
 
+    [DllImport("SSLAPI", EntryPoint = "CheckOkayToRun", CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
     public unsafe extern static int CheckOkayToRun(HWND__* p0, int p1);
 
@@ -403,28 +404,28 @@ internal partial class Module1
     public unsafe extern static IFTPLoginRule* GetFailedLoginLimitRule(IFTPHost* p0, int p1);
 
     [DllImport("SSLAPI", EntryPoint = "#3478", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void FtpStatsCall3(CFTPStats* p0);
+    public unsafe extern static void IncUserErrors(CFTPStats* p0);
 
     [DllImport("SSLAPI", EntryPoint = "#3487", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void FtpStatsCall4(CFTPStats* p0);
+    public unsafe extern static void IncOSErrors(CFTPStats* p0);
 
     [DllImport("SSLAPI", EntryPoint = "#3475", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void FtpStatsCall5(CFTPStats* p0);
+    public unsafe extern static void IncTransmitsInProgress(CFTPStats* p0);
 
     [DllImport("SSLAPI", EntryPoint = "#3488", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void FtpStatsCall6(CFTPStats* p0);
+    public unsafe extern static void DecTransmitsInProgress(CFTPStats* p0);
 
     [DllImport("SSLAPI", EntryPoint = "#3476", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void FtpStatsCall7(CFTPStats* p0);
+    public unsafe extern static void IncReceivesInProgress(CFTPStats* p0);
 
     [DllImport("SSLAPI", EntryPoint = "#3472", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void FtpStatsCall8(CFTPStats* p0);
+    public unsafe extern static void DecReceivesInProgress(CFTPStats* p0);
 
     [DllImport("SSLAPI", EntryPoint = "#3482", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void FtpStatsCall9(CFTPStats* p0);
+    public unsafe extern static void IncrementConnectionAttempts(CFTPStats* p0);
 
     [DllImport("SSLAPI", EntryPoint = "#3483", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void FtpStatsCall10(CFTPStats* p0);
+    public unsafe extern static void IncrementLogonAttempts(CFTPStats* p0);
 
     [DllImport("SSLAPI", EntryPoint = "#3492", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
     public unsafe extern static uint FtpStatsLookup1(CFTPStats* p0, char* p1);
@@ -435,7 +436,7 @@ internal partial class Module1
     [DllImport("SSLAPI", EntryPoint = "#3480", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
     public unsafe extern static void FtpStatsUpdate(CFTPStats* p0, char* p1, int p2);
 
-    [DllImport("SSLAPI", EntryPoint = "#3487", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
+    [DllImport("SSLAPI", EntryPoint = "#3493", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
     public unsafe extern static int FtpStatsHostQuery(CFTPStats* p0, IFTPHost* p1, int p2);
 
     [DllImport("SSLAPI", EntryPoint = "#3470", SetLastError = true, CallingConvention = CallingConvention.Cdecl), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
@@ -445,10 +446,10 @@ internal partial class Module1
     public unsafe extern static IParseNotification* CreateParseNotification(INTFServer* p0, INotificationClient* p1);
 
     [DllImport("SSLAPI", EntryPoint = "#3440", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void QuotaUsageApply1(CSessionQuotaUsage* p0, uint p1, ulong p2);
+    public unsafe extern static void DecQuotaUsage(CSessionQuotaUsage* p0, uint p1, ulong p2);
 
     [DllImport("SSLAPI", EntryPoint = "#3443", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void QuotaUsageApply2(CSessionQuotaUsage* p0, uint p1, ulong p2);
+    public unsafe extern static void SetFileSpaceLimits(CSessionQuotaUsage* p0, uint p1, ulong p2);
 
     [DllImport("SSLAPI", EntryPoint = "#3445", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
     public unsafe extern static void QuotaUsageGet(CSessionQuotaUsage* p0, uint* p1, ulong* p2);
@@ -460,34 +461,34 @@ internal partial class Module1
     public unsafe extern static void QuotaUsageInfoCall2(CSessionQuotaUsage* p0, IFTPQuotaUsageInfo* p1);
 
     [DllImport("SSLAPI", EntryPoint = "#3433", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static int QuotaUsageQuery(CSessionQuotaUsage* p0);
+    public unsafe extern static int GetQuotaUsageStatus(CSessionQuotaUsage* p0);
 
     [DllImport("SSLAPI", EntryPoint = "#3439", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static int QuotaUsageCheck1(CSessionQuotaUsage* p0, ulong p1, ulong p2);
+    public unsafe extern static int ModifySpaceUsage(CSessionQuotaUsage* p0, ulong p1, ulong p2);
 
     [DllImport("SSLAPI", EntryPoint = "#3452", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static int QuotaUsageCheck2(CSessionQuotaUsage* p0, ulong p1);
+    public unsafe extern static int CheckAvailableSpace(CSessionQuotaUsage* p0, ulong p1);
 
     [DllImport("SSLAPI", EntryPoint = "#3438", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static int QuotaUsageCheck3(CSessionQuotaUsage* p0, ulong p1);
+    public unsafe extern static int CheckAvailableFile(CSessionQuotaUsage* p0, ulong p1);
 
     [DllImport("SSLAPI", EntryPoint = "#3453", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void QuotaUsageApply3(CSessionQuotaUsage* p0, uint p1, ulong p2);
+    public unsafe extern static void SetFileSpaceThresholds(CSessionQuotaUsage* p0, uint p1, ulong p2);
 
     [DllImport("SSLAPI", EntryPoint = "#3450", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static int QuotaUsageTest(CSessionQuotaUsage* p0, uint p1, ulong p2);
+    public unsafe extern static int IncQuotaUsage(CSessionQuotaUsage* p0, uint p1, ulong p2);
 
     [DllImport("SSLAPI", EntryPoint = "#3442", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void QuotaUsageCall(CSessionQuotaUsage* p0);
+    public unsafe extern static void DeleteSessionQuotaUsage(CSessionQuotaUsage* p0);
 
     [DllImport("SSLAPI", EntryPoint = "#3486", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static uint SessionStatsValue1(CFTPSessionStats* p0);
+    public unsafe extern static uint GetFilesSent(CFTPSessionStats* p0);
 
     [DllImport("SSLAPI", EntryPoint = "#3423", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static uint SessionStatsValue2(CFTPSessionStats* p0);
+    public unsafe extern static uint GetFilesReceived(CFTPSessionStats* p0);
 
     [DllImport("SSLAPI", EntryPoint = "#3415", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static uint SessionStatsValue3(CFTPSessionStats* p0);
+    public unsafe extern static uint GetFilesDeleted(CFTPSessionStats* p0);
 
     [DllImport("SSLAPI", EntryPoint = "#3427", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
     public unsafe extern static int FtpStatsFind(CFTPStats* p0, char* p1);
@@ -496,31 +497,31 @@ internal partial class Module1
     public unsafe extern static void SessionStatsSetTime(CFTPSessionStats* p0, _SYSTEMTIME p1);
 
     [DllImport("SSLAPI", EntryPoint = "#3446", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void SessionStatsSetInt1(CFTPSessionStats* p0, int p1);
+    public unsafe extern static void SetUploadActive(CFTPSessionStats* p0, int p1);
 
     [DllImport("SSLAPI", EntryPoint = "#3421", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void SessionStatsSetInt2(CFTPSessionStats* p0, int p1);
+    public unsafe extern static void SetDownloadActive(CFTPSessionStats* p0, int p1);
 
     [DllImport("SSLAPI", EntryPoint = "#3426", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void SessionStatsSetText1(CFTPSessionStats* p0, char* p1);
+    public unsafe extern static void SetSessionID(CFTPSessionStats* p0, char* p1);
 
     [DllImport("SSLAPI", EntryPoint = "#3428", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void SessionStatsSetText2(CFTPSessionStats* p0, char* p1);
+    public unsafe extern static void SetUserName(CFTPSessionStats* p0, char* p1);
 
     [DllImport("SSLAPI", EntryPoint = "#3420", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void SessionStatsSetText3(CFTPSessionStats* p0, char* p1);
+    public unsafe extern static void SetClientIPAddress(CFTPSessionStats* p0, char* p1);
 
     [DllImport("SSLAPI", EntryPoint = "#3424", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
     public unsafe extern static char* SessionStatsGetText1(CFTPSessionStats* p0);
 
     [DllImport("SSLAPI", EntryPoint = "#3429", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void SessionStatsSetText4(CFTPSessionStats* p0, char* p1);
+    public unsafe extern static void SetLastCommand(CFTPSessionStats* p0, char* p1);
 
     [DllImport("SSLAPI", EntryPoint = "#3431", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
     public unsafe extern static char* SessionStatsGetText2(CFTPSessionStats* p0);
 
     [DllImport("SSLAPI", EntryPoint = "#3416", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void SessionStatsSetText5(CFTPSessionStats* p0, char* p1);
+    public unsafe extern static void SetCurrentDir(CFTPSessionStats* p0, char* p1);
 
     [DllImport("SSLAPI", EntryPoint = "#3444", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
     public unsafe extern static char* SessionStatsGetText3(CFTPSessionStats* p0);
@@ -528,29 +529,29 @@ internal partial class Module1
     [DllImport("msvcr120", EntryPoint = "wcsncpy", SetLastError = true, CallingConvention = CallingConvention.Cdecl), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
     public unsafe extern static char* wcsncpy(char* p0, char* p1, uint p2);
 
-    [DllImport("SSLAPI", EntryPoint = "#3429", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void SessionStatsSetCount1(CFTPSessionStats* p0, ulong p1);
+    [DllImport("SSLAPI", EntryPoint = "#3437", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
+    public unsafe extern static void AddBytesSent(CFTPSessionStats* p0, ulong p1);
 
-    [DllImport("SSLAPI", EntryPoint = "#3431", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void SessionStatsSetCount2(CFTPSessionStats* p0, ulong p1);
+    [DllImport("SSLAPI", EntryPoint = "#3441", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
+    public unsafe extern static void AddBytesReceived(CFTPSessionStats* p0, ulong p1);
 
     [DllImport("SSLAPI", EntryPoint = "#3422", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void SessionStatsCall1(CFTPSessionStats* p0);
+    public unsafe extern static void IncFilesDeleted(CFTPSessionStats* p0);
 
     [DllImport("SSLAPI", EntryPoint = "#3425", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void SessionStatsCall2(CFTPSessionStats* p0);
+    public unsafe extern static void IncFilesReceived(CFTPSessionStats* p0);
 
     [DllImport("SSLAPI", EntryPoint = "#3417", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void SessionStatsCall3(CFTPSessionStats* p0);
+    public unsafe extern static void IncFilesReceivedError(CFTPSessionStats* p0);
 
-    [DllImport("SSLAPI", EntryPoint = "#3425", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void SessionStatsCall4(CFTPSessionStats* p0);
+    [DllImport("SSLAPI", EntryPoint = "#3430", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
+    public unsafe extern static void IncFilesSent(CFTPSessionStats* p0);
 
     [DllImport("SSLAPI", EntryPoint = "#3418", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void SessionStatsCall5(CFTPSessionStats* p0);
+    public unsafe extern static void IncFilesSentError(CFTPSessionStats* p0);
 
     [DllImport("SSLAPI", EntryPoint = "#3411", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static int SessionStatsQuery(CFTPSessionStats* p0);
+    public unsafe extern static uint GetSessionID(CFTPSessionStats* p0);
 
     [DllImport("SSLAPI", EntryPoint = "#3448", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
     public unsafe extern static int FtpStatsAddSession(CFTPStats* p0, char* p1, CFTPSessionStats* p2);
@@ -558,7 +559,7 @@ internal partial class Module1
     [DllImport("SSLAPI", EntryPoint = "#3456", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
     public unsafe extern static void SessionStatsInitialize(CFTPSessionStats* p0, CFTPStats* p1, char* p2, char* p3, uint p4, uint p5, uint p6, uint p7);
 
-    [DllImport("SSLAPI", EntryPoint = "#3488", SetLastError = true, CallingConvention = CallingConvention.Cdecl), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
+    [DllImport("SSLAPI", EntryPoint = "#3494", SetLastError = true, CallingConvention = CallingConvention.Cdecl), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
     public unsafe extern static CFTPSessionStats* GetNewSessionStats();
 
     [DllImport("SSLAPI", EntryPoint = "#4224", SetLastError = true, CallingConvention = CallingConvention.Cdecl), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
@@ -642,7 +643,7 @@ internal partial class Module1
     [DllImport("SSLAPI", EntryPoint = "#4267", SetLastError = true, CallingConvention = CallingConvention.Cdecl), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
     public unsafe extern static int SSL_renegotiate(ssl_st* p0);
 
-    [DllImport("SSLAPI", EntryPoint = "#4234", SetLastError = true, CallingConvention = CallingConvention.Cdecl), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
+    [DllImport("SSLAPI", EntryPoint = "#4236", SetLastError = true, CallingConvention = CallingConvention.Cdecl), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
     public unsafe extern static int SSL_set_session_id_context(ssl_st* p0, byte* p1, uint p2);
 
     [DllImport("SSLAPI", EntryPoint = "#4244", SetLastError = true, CallingConvention = CallingConvention.Cdecl), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
@@ -708,7 +709,7 @@ internal partial class Module1
     [DllImport("SSLAPI", EntryPoint = "#4256", SetLastError = true, CallingConvention = CallingConvention.Cdecl), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
     public unsafe extern static void SSL_CTX_set_client_CA_list(ssl_ctx_st* p0, stack_st* p1);
 
-    [DllImport("SSLAPI", EntryPoint = "#4224", SetLastError = true, CallingConvention = CallingConvention.Cdecl), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
+    [DllImport("SSLAPI", EntryPoint = "#4225", SetLastError = true, CallingConvention = CallingConvention.Cdecl), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
     public unsafe extern static stack_st* SSL_load_client_CA_file(sbyte* p0);
 
     [DllImport("SSLAPI", EntryPoint = "#4237", SetLastError = true, CallingConvention = CallingConvention.Cdecl), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
@@ -1149,7 +1150,7 @@ internal partial class Module1
 
     internal static unsafe void RegisterAtExit17() { _atexit_m((delegate*<void>)(&bvm)); }
 
-    internal static unsafe int BioStreamGetSize(BioStream* h) { return *((int*)((byte*)h + 8)); }
+    internal static unsafe int BioStreamGetSize(BioStream* h) { return h->iBytesRead; }
 
     internal static unsafe void* BioStreamDelete(BioStream* h, uint t)
     {
@@ -1261,27 +1262,27 @@ internal partial class Module1
         }
         byte check = hasStream;
         Debug.Assert(check != 0);
-        bio_method_st* method = (bio_method_st*)@new((uint)40);
+        bio_method_st* method = (bio_method_st*)@new((uint)(10 * sizeof(void*)));
         if ((method != null))
         {
-            *((int*)((byte*)method + 4)) = (int)pBioStream;
-            *((int*)method) = 1300;
-            *((int*)((byte*)method + 8)) = asc;
-            *((int*)((byte*)method + 12)) = asd;
-            *((int*)((byte*)method + 16)) = 0;
-            *((int*)((byte*)method + 20)) = 0;
-            *((int*)((byte*)method + 24)) = asa;
-            *((int*)((byte*)method + 28)) = arz;
-            *((int*)((byte*)method + 32)) = ase;
-            *((int*)((byte*)method + 36)) = asb;
+            *((void**)((byte*)method + 8)) = pBioStream;
+            *((long*)method) = 1300;
+            *((void**)((byte*)method + 16)) = (void*)asc;
+            *((void**)((byte*)method + 24)) = (void*)asd;
+            *((void**)((byte*)method + 32)) = null;
+            *((void**)((byte*)method + 40)) = null;
+            *((void**)((byte*)method + 48)) = (void*)asa;
+            *((void**)((byte*)method + 56)) = (void*)arz;
+            *((void**)((byte*)method + 64)) = (void*)ase;
+            *((void**)((byte*)method + 72)) = (void*)asb;
         }
         return method;
     }
 
     internal static unsafe BioStream* BioStreamConstruct(BioStream* h)
     {
-        *((int*)((byte*)h + 8)) = 0;
-        *((int*)((byte*)h + 4)) = 8192;
+        h->iBytesRead = 0;
+        h->nBufferSize = 8192;
         *((void**)h) = VirtualAlloc(null, (uint)8192, 4096, 4);
         return h;
     }

@@ -1,4 +1,5 @@
 using System;
+using Externals = Module1;
 using System.Net.Sockets;
 using System.Security.Permissions; 
 using System.Diagnostics;

@@ -1,4 +1,5 @@
 using System;
+using Externals = Module1;
 using System.IO;
 using System.Security.Cryptography;
 using System.Runtime.InteropServices;

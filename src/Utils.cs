@@ -1,4 +1,5 @@
 using System;
+using Externals = Module1;
 using System.Security.Permissions;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
@@ -433,6 +434,41 @@ namespace UtilAPI
 			// Border check ok.  This call is safe.
 			Externals.EVP_PKEY_assign(m_pKey, Externals.EVP_PKEY_RSA, (sbyte*)pUseRSA);
 		}
+
+		//-------------------------------------------------------------------------
+		// Load a PEM private key file; null when it cannot be read or decrypted.
+		//-------------------------------------------------------------------------
+		unsafe public static AsymmetricKey KeyLoader(string FileName, string Password)
+		{
+			IntPtr pszFile = Marshal.StringToHGlobalAnsi(FileName);
+			IntPtr pszMode = Marshal.StringToHGlobalAnsi("r");
+			IntPtr pszPassword = Marshal.StringToHGlobalAnsi(Password ?? "");
+			evp_pkey_st * pKey = null;
+
+			try
+			{
+				_iobuf * fp = Externals.fopen((sbyte*)pszFile, (sbyte*)pszMode);
+				if (fp != null)
+				{
+					pKey = Externals.PEM_read_PrivateKey(fp, null, (void*)Marshal.GetFunctionPointerForDelegate(Externals.s_KeyLoaderPassCB), (void*)pszPassword);
+					Externals.fclose(fp);
+				}
+			}
+			finally
+			{
+				Marshal.FreeHGlobal(pszFile);
+				Marshal.FreeHGlobal(pszMode);
+				Marshal.FreeHGlobal(pszPassword);
+			}
+
+			if (pKey == null)
+				return null;
+
+			AsymmetricKey Key = new AsymmetricKey();
+			Externals.EVP_PKEY_free(Key.m_pKey);
+			Key.m_pKey = pKey;
+			return Key;
+		}
 	}
 
 	//-------------------------------------------------------------------------
@@ -567,7 +603,35 @@ namespace UtilAPI
 			byte * pSignature,
 			int nSignature)
 		{
-			return false;
+			return Externals.RSA_verify(Externals.NID_sha1, pDigest, (uint)nDigest, pSignature, (uint)nSignature, m_pRsa) == 1;
+		}
+
+		unsafe public bool Verify(byte[] Hash, byte[] Sig)
+		{
+			bool bRet;
+
+			Externals.ERR_clear_error();
+			fixed (byte* pHash = Hash, pSig = Sig)
+			{
+				if (m_pRsa != null)
+					bRet = RSAVerify(pHash, Hash.Length, pSig, Sig.Length);
+				else
+				{
+					// ssh-dss: r and s, 20 bytes each
+					DSA_SIG_st * pDSASig = Externals.DSA_SIG_new();
+					pDSASig->r = Externals.BN_bin2bn(pSig, Sig.Length / 2, null);
+					pDSASig->s = Externals.BN_bin2bn(pSig + Sig.Length / 2, Sig.Length / 2, null);
+					bRet = Externals.DSA_do_verify(pHash, Hash.Length, pDSASig, m_pDsa) == 1;
+					Externals.DSA_SIG_free(pDSASig);
+				}
+			}
+
+			if (!bRet)
+			{
+				sbyte * pszReason = Externals.ERR_reason_error_string(Externals.ERR_get_error());
+				m_pReason = pszReason != null ? new string(pszReason) : "The signature does not match.";
+			}
+			return bRet;
 		}
 	}
 }
@@ -667,6 +731,7 @@ namespace UtilAPI
 		{
 			// Create the context for Hash use
 			m_pCtx = (env_md_ctx_st *)Externals.@new((uint)sizeof(env_md_ctx_st));
+			Externals.EVP_MD_CTX_init(m_pCtx);
 		}
 
 		unsafe public int Size()

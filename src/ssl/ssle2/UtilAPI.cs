@@ -1,4 +1,5 @@
 using System;
+using NativeMethods = Module1;
 using System.Net;
 using System.Resources;
 using System.Runtime.InteropServices;
@@ -30,7 +31,7 @@ namespace UtilAPI
 		public unsafe BaseWrapper()
 		{
 			m_pObj=null;
-			CriticalSection* pCS=(CriticalSection*)NativeMethods.New(24u);
+			CriticalSection* pCS=(CriticalSection*)NativeMethods.@new(24u);
 
 			try
 			{
@@ -41,7 +42,7 @@ namespace UtilAPI
             }
             catch
             {
-				NativeMethods.Delete((void*)pCS);
+				NativeMethods.delete((void*)pCS);
 				throw;
 			}
 
@@ -83,6 +84,12 @@ namespace UtilAPI
 	{
 		protected unsafe IFTPLoginRule* m_pLoginRule;
 	
+		public unsafe LoginRule(IFTPLoginRule* pLoginRule)
+		{
+			m_pLoginRule = pLoginRule;
+			m_pObj = (IFTPReleasable*)pLoginRule;
+		}
+
 		unsafe public IFTPLoginRule* GetLoginRule()
 		{
 			return m_pLoginRule;
@@ -93,6 +100,12 @@ namespace UtilAPI
 	public class QuotaRule : Rule
 	{
 		protected unsafe IFTPQuotaRule* m_pQuotaRule;
+
+		public unsafe QuotaRule(IFTPQuotaRule* pQuotaRule)
+		{
+			m_pQuotaRule = pQuotaRule;
+			m_pObj = (IFTPReleasable*)pQuotaRule;
+		}
 
 		unsafe public IFTPQuotaRule* GetQuotaRule()
 		{
@@ -292,6 +305,19 @@ namespace UtilAPI
 	unsafe public class SessionQuotaUsage
 	{
 		protected unsafe CSessionQuotaUsage* m_pSqu;
+
+		unsafe public SessionQuotaUsage(CSessionQuotaUsage* pSqu)
+		{
+			try
+			{
+				m_pSqu=pSqu;
+			}
+			catch
+			{
+				Dispose();
+				throw;
+			}
+		}
 
 		unsafe public void Dispose()
 		{
@@ -529,7 +555,7 @@ namespace UtilAPI
 
 		private static Int32 _GetLogLevel(LogLevel level)
 		{
-			if (level == LogLevel.Nothing) 
+			if (level == LogLevel.None) 
 				return 0;
 
 			if ((level == LogLevel.ErrorOnly))

@@ -1,4 +1,5 @@
 using System; 
+using NativeMethods = Module1;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
 
@@ -85,7 +86,7 @@ namespace SSLApi
 			bio_method_st* pMeth = null;
 
 			// READ WRITE FOR MEMORY
-			pIO = (BioStream*)NativeMethods.New(12u);
+			pIO = (BioStream*)NativeMethods.@new((uint)sizeof(BioStream));
 			try
 			{
 				unsafe
@@ -100,7 +101,7 @@ namespace SSLApi
 			}
 			catch
 			{
-				NativeMethods.Delete((void*)pIO);
+				NativeMethods.delete((void*)pIO);
 				throw;
 			}
 
@@ -111,7 +112,7 @@ namespace SSLApi
 			{
 				if (null != pIO)
 				{
-					pMeth=NativeMethods.CreateBioStreamMethod(pIO);
+					pMeth=NativeMethods.CreateBioMethod(pIO);
 
 					if (null!=pMeth)
 					{
@@ -125,7 +126,7 @@ namespace SSLApi
 			}
 
 			// FOR WRITE
-			pIO = (BioStream*)NativeMethods.New(12u);
+			pIO = (BioStream*)NativeMethods.@new((uint)sizeof(BioStream));
 			try
 			{
 				unsafe
@@ -140,7 +141,7 @@ namespace SSLApi
 			}
 			catch
 			{
-				NativeMethods.Delete((void*)pIO);
+				NativeMethods.delete((void*)pIO);
 				throw;
 			}
 
@@ -150,7 +151,7 @@ namespace SSLApi
 			{
 				if (null != pIO)
 				{
-					pMeth=NativeMethods.CreateBioStreamMethod(pIO);
+					pMeth=NativeMethods.CreateBioMethod(pIO);
 
 					if (null!=pMeth)
 					{
