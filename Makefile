@@ -17,7 +17,7 @@ $(STUBS): stubs/*.c
 
 test: $(STUBS)
 	dotnet build tests/Security.Tests.csproj -c $(CONFIG)
-	cd tests/bin/$(CONFIG)/net48 && mono $(XUNIT) Security.Tests.dll
+	cd tests/bin/$(CONFIG)/net48 && mono $(XUNIT) Security.Tests.dll -noshadow
 
 example: $(STUBS)
 	dotnet build example/Example.csproj -c $(CONFIG)
