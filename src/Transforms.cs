@@ -154,10 +154,11 @@ namespace UtilAPI
 			return nRet == 1 ? ArrayUtil.Resize(pSig, (int)nLen) : null;
 		}
 
-		// r and s, 20 bytes each, as ssh-dss sends them
+		// r and s, each as long as q (20 bytes for ssh-dss), as ssh-dss sends them
 		unsafe protected byte[] _SignDSA(byte[] Hash, AsymmetricKey Key)
 		{
 			dsa_st* pDSA = Externals.EVP_PKEY_get1_DSA(Key.GetEVP_PKEY());
+			int nHalf = (Externals.BN_num_bits(pDSA->q) + 7) / 8;
 			DSA_SIG_st* pDSASig;
 
 			fixed (byte* pHash = Hash)
@@ -169,11 +170,11 @@ namespace UtilAPI
 			if (pDSASig == null)
 				return null;
 
-			byte[] pSig = new byte[40];
+			byte[] pSig = new byte[2 * nHalf];
 			fixed (byte* pOut = pSig)
 			{
-				Externals.BN_bn2bin(pDSASig->r, pOut + 20 - (Externals.BN_num_bits(pDSASig->r) + 7) / 8);
-				Externals.BN_bn2bin(pDSASig->s, pOut + 40 - (Externals.BN_num_bits(pDSASig->s) + 7) / 8);
+				Externals.BN_bn2bin(pDSASig->r, pOut + nHalf - (Externals.BN_num_bits(pDSASig->r) + 7) / 8);
+				Externals.BN_bn2bin(pDSASig->s, pOut + 2 * nHalf - (Externals.BN_num_bits(pDSASig->s) + 7) / 8);
 			}
 			Externals.DSA_SIG_free(pDSASig);
 
