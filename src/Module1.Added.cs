@@ -1,5 +1,3 @@
-#define DEBUG
-
 using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
@@ -17,7 +15,6 @@ internal partial class Module1
     internal const int SSL_VERIFY_FAIL_IF_NO_PEER_CERT = 2;
     internal const int SSL_CTRL_OPTIONS = 32;
     internal const int SSL_ERROR_WANT_READ = 2;
-    internal const int SSL_ERROR_WANT_WRITE = 3;
     internal const int SSL_ERROR_ZERO_RETURN = 6;
     internal const int SSL_FILETYPE_PEM = 1;
     internal const int EVP_PKEY_RSA = 6;

@@ -617,7 +617,7 @@ namespace UtilAPI
 					bRet = RSAVerify(pHash, Hash.Length, pSig, Sig.Length);
 				else
 				{
-					// ssh-dss: r and s, 20 bytes each
+					// ssh-dss: r and s, half the signature each
 					DSA_SIG_st * pDSASig = Externals.DSA_SIG_new();
 					pDSASig->r = Externals.BN_bin2bn(pSig, Sig.Length / 2, null);
 					pDSASig->s = Externals.BN_bin2bn(pSig + Sig.Length / 2, Sig.Length / 2, null);

@@ -7,10 +7,8 @@ using UtilAPI;
 using Xunit;
 
 // RSA and DSA keys made by the openssl command line, plain and with a password.
-public class KeyFiles
+public class KeyFiles : OpensslFiles
 {
-	public readonly string Dir = Openssl.TempDir();
-
 	public KeyFiles()
 	{
 		Openssl.Run("genpkey -algorithm RSA -pkeyopt rsa_keygen_bits:1024 -out rsa.pem", Dir);
@@ -19,8 +17,6 @@ public class KeyFiles
 		Openssl.Run("pkey -in rsa.pem -aes256 -passout pass:secret -out rsa.enc.pem", Dir);
 		Openssl.Run("pkey -in dsa.pem -aes256 -passout pass:secret -out dsa.enc.pem", Dir);
 	}
-
-	public string this[string name] => Path.Combine(Dir, name);
 }
 
 public class CryptoTests : IClassFixture<KeyFiles>

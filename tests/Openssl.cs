@@ -33,10 +33,17 @@ static class Openssl
 		}
 	}
 
-	public static string TempDir()
+}
+
+// A temporary folder of files made by openssl.
+public class OpensslFiles
+{
+	public readonly string Dir = Path.Combine(Path.GetTempPath(), "security-tests-" + Guid.NewGuid().ToString("N"));
+
+	public OpensslFiles()
 	{
-		string dir = Path.Combine(Path.GetTempPath(), "security-tests-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(dir);
-		return dir;
+		Directory.CreateDirectory(Dir);
 	}
+
+	public string this[string name] => Path.Combine(Dir, name);
 }

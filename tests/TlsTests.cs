@@ -11,10 +11,8 @@ using SSLApi.Common.Misc;
 using Xunit;
 
 // A CA, a server and a client certificate; the server's key also encrypted.
-public class TlsFiles
+public class TlsFiles : OpensslFiles
 {
-	public readonly string Dir = Openssl.TempDir();
-
 	public TlsFiles()
 	{
 		Openssl.Run("req -x509 -newkey rsa:2048 -nodes -keyout ca.key -out ca.crt -days 2 -subj /CN=TestCA", Dir);
@@ -26,8 +24,6 @@ public class TlsFiles
 		Openssl.Run("pkey -in server.key -aes256 -passout pass:secret -out server.enc.key", Dir);
 		Openssl.Run("x509 -in client.crt -outform DER -out client.der", Dir);
 	}
-
-	public string this[string name] => Path.Combine(Dir, name);
 }
 
 public class TlsTests : IClassFixture<TlsFiles>
