@@ -22,10 +22,8 @@ internal partial class Module1
     internal const int NID_sha1 = 64;
     internal const int SHA_DIGEST_LENGTH = 20;
     internal const int MD5_DIGEST_LENGTH = 16;
-    internal const int BIO_CTRL_GET_CLOSE = 8;
     internal const int BIO_CTRL_SET_CLOSE = 9;
     internal const int BIO_CTRL_PENDING = 10;
-    internal const int BIO_CTRL_FLUSH = 11;
     internal const int Z_NO_FLUSH = 0;
     internal const int Z_FINISH = 4;
     internal const int Z_STREAM_END = 1;
@@ -111,10 +109,6 @@ internal partial class Module1
                 return BioStreamGetSize(*((BioStream**)((byte*)h + 32)));
             case BIO_CTRL_SET_CLOSE:
                 *((int*)((byte*)h + 24)) = larg;
-                return 1;
-            case BIO_CTRL_GET_CLOSE:
-                return *((int*)((byte*)h + 24));
-            case BIO_CTRL_FLUSH:
                 return 1;
         }
         return 0;
