@@ -1,6 +1,5 @@
 using System;
 using Externals = Module1;
-using System.Diagnostics;
 using System.Runtime.InteropServices;
 using SSLApi.Common.Misc;
 using SSLApi.Common.Exceptions;
@@ -104,7 +103,7 @@ namespace SSLApi
 		}
 
 		//-------------------------------------------------------------------------
-		// Send what OpenSSL wrote to the write BIO, if anything.
+		// Take what OpenSSL wrote to the write BIO; SendFromBio sends it.
 		//-------------------------------------------------------------------------
 		unsafe private byte[] TakeFromBio(SSLClient pClient)
 		{
