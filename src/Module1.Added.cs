@@ -43,7 +43,7 @@ internal partial class Module1
     public unsafe extern static IFTPLogWriter* GetFTPLogWriter(IFTPServer* p0);
 
     [DllImport("SSLAPI", EntryPoint = "WriteLogEntry", SetLastError = true, CallingConvention = CallingConvention.ThisCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void WriteLogEntry(IFTPLogWriter* p0, int p1, int p2, int p3, int p4, char* p5, char* p6, char* p7, char* p8, char* p9, uint p10, char* p11);
+    public unsafe extern static void WriteLogEntry(IFTPLogWriter* p0, int p1, int p2, char* p3, char* p4, char* p5, int p6, char* p7, int p8, int p9, int p10, char* p11, char* p12, char* p13, char* p14, int p15, int p16, uint p17, char* p18, char* p19);
 
     [DllImport("CRYPTO", EntryPoint = "EVP_EncryptInit_ex", SetLastError = true, CallingConvention = CallingConvention.Cdecl), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
     public unsafe extern static int EVP_EncryptInit_ex(evp_cipher_ctx_st* p0, evp_cipher_st* p1, engine_st* p2, byte* p3, byte* p4);

@@ -7,8 +7,7 @@
  * - host objects with IPv4 deny rules, notification objects, the log writer
  *   (appends a line a entry to the file that the host names);
  * - every host object is released through the first slot of its table;
- * - the licence: CheckOkayToRun always refuses, GetDaysRemaining is 0,
- *   EvalInit refuses.
+ * - the licence: CheckOkayToRun always refuses.
  * The functions under "host side" are what the FTP server itself would do;
  * the tests call them in its place.
  */
@@ -473,10 +472,11 @@ IFTPLogWriter *GetFTPLogWriter(void *server)
 	return &log_writer;
 }
 
-/* a line a entry, tab separated */
-void WriteLogEntry(IFTPLogWriter *w, int level, int severity, int type, int session,
-	const uint16_t *user, const uint16_t *client, const uint16_t *service,
-	const uint16_t *cmd, const uint16_t *arg, unsigned int err, const uint16_t *message)
+/* a line a entry, tab separated, in the order of Core.Log's parameters */
+void WriteLogEntry(IFTPLogWriter *w, int level, int session, const uint16_t *user, const uint16_t *client,
+	const uint16_t *serverAddr, int serverPort, const uint16_t *host, int clientPort, int severity, int type,
+	const uint16_t *cmd, const uint16_t *arg, const uint16_t *file, const uint16_t *service,
+	int bytes, int elapsed, unsigned int err, const uint16_t *errText, const uint16_t *message)
 {
 	FILE *f;
 
@@ -484,17 +484,25 @@ void WriteLogEntry(IFTPLogWriter *w, int level, int severity, int type, int sess
 	f = w->path != NULL ? fopen(w->path, "a") : NULL;
 	if (f != NULL)
 	{
-		fprintf(f, "%d\t%d\t%d\t%d\t", level, severity, type, session);
+		fprintf(f, "%d\t%d\t", level, session);
 		fput_u16(f, user);
 		fputc('\t', f);
 		fput_u16(f, client);
 		fputc('\t', f);
-		fput_u16(f, service);
-		fputc('\t', f);
+		fput_u16(f, serverAddr);
+		fprintf(f, "\t%d\t", serverPort);
+		fput_u16(f, host);
+		fprintf(f, "\t%d\t%d\t%d\t", clientPort, severity, type);
 		fput_u16(f, cmd);
 		fputc('\t', f);
 		fput_u16(f, arg);
-		fprintf(f, "\t%u\t", err);
+		fputc('\t', f);
+		fput_u16(f, file);
+		fputc('\t', f);
+		fput_u16(f, service);
+		fprintf(f, "\t%d\t%d\t%u\t", bytes, elapsed, err);
+		fput_u16(f, errText);
+		fputc('\t', f);
 		fput_u16(f, message);
 		fputc('\n', f);
 		fclose(f);
@@ -517,14 +525,4 @@ void SetLogFile(const char *path)
 int CheckOkayToRun(void *hwnd, int flags)
 {
 	return 1;
-}
-
-int GetDaysRemaining(void)
-{
-	return 0;
-}
-
-int EvalInit(void *instance, const char *product, const char *key, int a, const char *b, int c, int d, int e)
-{
-	return 0;
 }

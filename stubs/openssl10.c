@@ -8,8 +8,8 @@
  * - SSL_set_bio: hands OpenSSL 3 one bridge BIO per side whose read and write
  *   call the 1.0 BIO; freeing the SSL frees them and their 1.0 BIOs.
  * - The context calls that went away when the contexts became opaque in 1.1:
- *   HMAC_CTX_init / HMAC_CTX_cleanup, EVP_MD_CTX_init, EVP_CIPHER_CTX_init /
- *   EVP_CIPHER_CTX_cleanup, working on the caller's memory as 1.0 did.
+ *   HMAC_CTX_init, EVP_MD_CTX_init, EVP_CIPHER_CTX_init, working on the
+ *   caller's memory as 1.0 did.
  */
 #define OPENSSL_SUPPRESS_DEPRECATED
 #include <stddef.h>
@@ -211,7 +211,6 @@ struct hmac_ctx10
 /* 1.1 made these macros */
 #undef EVP_MD_CTX_init
 #undef EVP_CIPHER_CTX_init
-#undef EVP_CIPHER_CTX_cleanup
 
 #define EVP_MD_CTX_SIZE 72
 #define EVP_CIPHER_CTX_SIZE 184
@@ -222,16 +221,6 @@ void HMAC_CTX_init(HMAC_CTX *ctx)
 	HMAC_CTX_reset(ctx);
 }
 
-void HMAC_CTX_cleanup(HMAC_CTX *ctx)
-{
-	struct hmac_ctx10 *h = (struct hmac_ctx10 *)ctx;
-
-	EVP_MD_CTX_free(h->md_ctx);
-	EVP_MD_CTX_free(h->i_ctx);
-	EVP_MD_CTX_free(h->o_ctx);
-	memset(h, 0, sizeof(*h));
-}
-
 void EVP_MD_CTX_init(EVP_MD_CTX *ctx)
 {
 	memset(ctx, 0, EVP_MD_CTX_SIZE);
@@ -240,9 +229,4 @@ void EVP_MD_CTX_init(EVP_MD_CTX *ctx)
 void EVP_CIPHER_CTX_init(EVP_CIPHER_CTX *ctx)
 {
 	memset(ctx, 0, EVP_CIPHER_CTX_SIZE);
-}
-
-int EVP_CIPHER_CTX_cleanup(EVP_CIPHER_CTX *ctx)
-{
-	return EVP_CIPHER_CTX_reset(ctx);
 }

@@ -2,8 +2,8 @@
  * Stand-in for the Win32 and Microsoft C runtime calls that the code makes
  * and Linux does not have: critical sections (a 24-byte CRITICAL_SECTION that
  * holds a pointer to a heap recursive mutex), VirtualAlloc / VirtualFree,
- * GetVersion, CoInitializeEx / CoInitializeSecurity / CoUninitialize and
- * msvcr120's _mbsnbcpy.
+ * GetVersion, CoInitializeEx / CoInitializeSecurity and msvcr120's
+ * _mbsnbcpy.
  */
 #include <pthread.h>
 #include <stdlib.h>
@@ -75,10 +75,6 @@ int CoInitializeSecurity(void *sd, int count, void *services, void *reserved1, u
 	unsigned int imp, void *authlist, unsigned int capabilities, void *reserved3)
 {
 	return 0;
-}
-
-void CoUninitialize(void)
-{
 }
 
 /* copies count bytes at most and pads with zeros, as strncpy */

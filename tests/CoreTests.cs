@@ -88,7 +88,6 @@ public unsafe class CoreTests
 	public void LicenceIsRefused()
 	{
 		Assert.False(Core.IsOKToRun());
-		Assert.False(Core.IsOKToRun());
 	}
 
 	[Fact]
@@ -107,6 +106,8 @@ public unsafe class CoreTests
 		{
 			Core.Log(LogLevel.Verbose, LogSeverity.Warning, LogType.NetError, "STOR", "a.txt", "FTP", 10054, "Upload of {0} failed after {1} bytes", "a.txt", 42);
 			Core.Log(LogLevel.ErrorOnly, LogSeverity.Error, LogType.ProtError, "SSH", 7, "Bad packet");
+			Core.Log(LogLevel.Verbose, 9, "joe", "10.0.0.2", "192.0.2.1", 21, "ftp.example", 50001, LogSeverity.Error, LogType.OSError,
+				"STOR", "a.txt", "a.txt", "FTP", 1234, 5, 28, "disk full", "Upload of {0} failed", "a.txt");
 		}
 		finally
 		{
@@ -114,9 +115,10 @@ public unsafe class CoreTests
 		}
 
 		string[] lines = System.IO.File.ReadAllLines(file);
-		Assert.Equal(2, lines.Length);
-		Assert.Equal("3\t2\t4\t0\t\t\tFTP\tSTOR\ta.txt\t10054\tUpload of a.txt failed after 42 bytes", lines[0]);
-		Assert.Equal("1\t3\t5\t0\t\t\tSSH\t\t\t7\tBad packet", lines[1]);
+		Assert.Equal(3, lines.Length);
+		Assert.Equal("3\t0\t\t\t\t0\t\t0\t2\t4\tSTOR\ta.txt\t\tFTP\t0\t0\t10054\t\tUpload of a.txt failed after 42 bytes", lines[0]);
+		Assert.Equal("1\t0\t\t\t\t0\t\t0\t3\t5\t\t\t\tSSH\t0\t0\t7\t\tBad packet", lines[1]);
+		Assert.Equal("3\t9\tjoe\t10.0.0.2\t192.0.2.1\t21\tftp.example\t50001\t3\t3\tSTOR\ta.txt\ta.txt\tFTP\t1234\t5\t28\tdisk full\tUpload of a.txt failed", lines[2]);
 	}
 
 	[Fact]

@@ -75,10 +75,12 @@ namespace UtilAPI
 			NativeMethods.CriticalSectionEnter(m_pLogCS);
 			try
 			{
-				fixed (char* pwszUser=user, pwszClientAddr=clientAddr, pwszService=service, pwszCmd=cmd, pwszArg=arg, pwszMessage=pszMessage)
+				fixed (char* pwszUser=user, pwszClientAddr=clientAddr, pwszServerAddr=serverAddr, pwszHost=host, pwszCmd=cmd, pwszArg=arg,
+					pwszFile=file, pwszService=service, pwszErrText=errText, pwszMessage=pszMessage)
 				{
-					NativeMethods.WriteLogEntry(m_pLogWriter, _GetLogLevel(level), _GetLogSeverity(severity), _GetLogType(type),
-						nSessionID, pwszUser, pwszClientAddr, pwszService, pwszCmd, pwszArg, errnum, pwszMessage);
+					NativeMethods.WriteLogEntry(m_pLogWriter, _GetLogLevel(level), nSessionID, pwszUser, pwszClientAddr, pwszServerAddr,
+						nServerPort, pwszHost, nClientPort, _GetLogSeverity(severity), _GetLogType(type), pwszCmd, pwszArg, pwszFile,
+						pwszService, nBytes, nElapsed, errnum, pwszErrText, pwszMessage);
 				}
 				m_nLogEntry++;
 			}
