@@ -69,6 +69,9 @@ internal partial class Module1
     [DllImport("CRYPTO", EntryPoint = "PEM_read_PrivateKey", SetLastError = true, CallingConvention = CallingConvention.Cdecl), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
     public unsafe extern static evp_pkey_st* PEM_read_PrivateKey(_iobuf* p0, evp_pkey_st** p1, void* p2, void* p3);
 
+    [DllImport("CRYPTO", EntryPoint = "CRYPTO_free", SetLastError = true, CallingConvention = CallingConvention.Cdecl), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
+    public unsafe extern static void CRYPTO_free(void* p0);
+
     //-------------------------------------------------------------------------
     // Callbacks handed to native code.  The delegates live for the process.
     //-------------------------------------------------------------------------

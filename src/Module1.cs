@@ -57,7 +57,7 @@ internal partial class Module1
     [DllImport("msvcr120", EntryPoint = "fopen", SetLastError = true, CallingConvention = CallingConvention.Cdecl), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
     public unsafe extern static _iobuf* fopen(sbyte* p0, sbyte* p1);
 
-    [DllImport("msvcr120", EntryPoint = "GetLocalTime", SetLastError = true, CallingConvention = CallingConvention.StdCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
+    [DllImport("KERNEL32", EntryPoint = "GetLocalTime", SetLastError = true, CallingConvention = CallingConvention.StdCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
     public unsafe extern static void GetLocalTime(_SYSTEMTIME* p0);
 
     [DllImport("msvcr120", EntryPoint = "??2@YAPAXI@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
@@ -883,20 +883,15 @@ internal partial class Module1
     [DllImport("KERNEL32", EntryPoint = "Sleep", SetLastError = true, CallingConvention = CallingConvention.StdCall), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
     public extern static void Sleep(uint p0);
 
-    [DllImport("SSLAPI", EntryPoint = "??0SSLNet@@QAE@XZ", SetLastError = true, CallingConvention = CallingConvention.Cdecl), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public extern static void ThrowModuleLoadException(string p0, Exception p1);
+    public static void ThrowModuleLoadException(string p0, Exception p1) { throw new Exception(p0, p1); }
 
-    [DllImport("SSLAPI", EntryPoint = "??0SSLNet@@QAE@XZ", SetLastError = true, CallingConvention = CallingConvention.Cdecl), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public extern static void ThrowModuleLoadException(string p0);
+    public static void ThrowModuleLoadException(string p0) { throw new Exception(p0); }
 
-    [DllImport("SSLAPI", EntryPoint = "??1SSLNet@@QAE@XZ", SetLastError = true, CallingConvention = CallingConvention.Cdecl), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public extern static void ThrowModuleLoadFailure();
+    public static void ThrowModuleLoadFailure() { throw new Exception("The C++ module failed to load.\n"); }
 
-    [DllImport("SSLAPI", EntryPoint = "??0SSLNet@@QAE@XZ", SetLastError = true, CallingConvention = CallingConvention.Cdecl), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public extern static void ThrowNestedModuleLoadException(Exception p0, Exception p1);
+    public static void ThrowNestedModuleLoadException(Exception p0, Exception p1) { throw new AggregateException("The C++ module failed to load, and its cleanup failed too.\n", Array.FindAll(new[] { p0, p1 }, e => e != null)); }
 
-    [DllImport("SSLAPI", EntryPoint = "??0SSLNet@@QAE@XZ", SetLastError = true, CallingConvention = CallingConvention.Cdecl), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
-    public extern static void RegisterDomainUnload(EventHandler p0);
+    public static void RegisterDomainUnload(EventHandler p0) { AppDomain.CurrentDomain.DomainUnload += p0; AppDomain.CurrentDomain.ProcessExit += p0; }
 
     [DllImport("SSLAPI", EntryPoint = "?__cexit@Module1@@YAXXZ", SetLastError = true, CallingConvention = CallingConvention.Cdecl), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
     public extern static void _cexit();
@@ -1265,16 +1260,16 @@ internal partial class Module1
         bio_method_st* method = (bio_method_st*)@new((uint)(10 * sizeof(void*)));
         if ((method != null))
         {
-            *((void**)((byte*)method + 8)) = pBioStream;
-            *((long*)method) = 1300;
-            *((void**)((byte*)method + 16)) = (void*)asc;
-            *((void**)((byte*)method + 24)) = (void*)asd;
-            *((void**)((byte*)method + 32)) = null;
-            *((void**)((byte*)method + 40)) = null;
-            *((void**)((byte*)method + 48)) = (void*)asa;
-            *((void**)((byte*)method + 56)) = (void*)arz;
-            *((void**)((byte*)method + 64)) = (void*)ase;
-            *((void**)((byte*)method + 72)) = (void*)asb;
+            *((void**)method + 1) = pBioStream;
+            *((nint*)method) = 1300;
+            *((void**)method + 2) = (void*)asc;
+            *((void**)method + 3) = (void*)asd;
+            *((void**)method + 4) = null;
+            *((void**)method + 5) = null;
+            *((void**)method + 6) = (void*)asa;
+            *((void**)method + 7) = (void*)arz;
+            *((void**)method + 8) = (void*)ase;
+            *((void**)method + 9) = (void*)asb;
         }
         return method;
     }

@@ -191,7 +191,10 @@ namespace UtilAPI
 			// Border check:
 			// Implicit.  We need to make sure BN_bn2dec will return a valid 
 			// pointer.
-			return new string(Externals.BN_bn2dec(m_pBN));
+			sbyte * psz = Externals.BN_bn2dec(m_pBN);
+			string s = new string(psz);
+			Externals.CRYPTO_free(psz);
+			return s;
 		}
 
 
