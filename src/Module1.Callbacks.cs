@@ -30,12 +30,12 @@ internal partial class Module1
     private unsafe static readonly BioCtrlProc s_BioStreamCallbackCtrl = BioStreamCallbackCtrl;
 
     // the BIO_METHOD slots that CreateBioMethod fills
-    internal static readonly IntPtr asc = Marshal.GetFunctionPointerForDelegate(s_BioStreamWrite);
-    internal static readonly IntPtr asd = Marshal.GetFunctionPointerForDelegate(s_BioStreamRead);
-    internal static readonly IntPtr asa = Marshal.GetFunctionPointerForDelegate(s_BioStreamCtrl);
-    internal static readonly IntPtr arz = Marshal.GetFunctionPointerForDelegate(s_BioStreamCreate);
-    internal static readonly IntPtr ase = Marshal.GetFunctionPointerForDelegate(s_BioStreamDestroy);
-    internal static readonly IntPtr asb = Marshal.GetFunctionPointerForDelegate(s_BioStreamCallbackCtrl);
+    internal static readonly IntPtr pfnBioStreamWrite = Marshal.GetFunctionPointerForDelegate(s_BioStreamWrite);
+    internal static readonly IntPtr pfnBioStreamRead = Marshal.GetFunctionPointerForDelegate(s_BioStreamRead);
+    internal static readonly IntPtr pfnBioStreamCtrl = Marshal.GetFunctionPointerForDelegate(s_BioStreamCtrl);
+    internal static readonly IntPtr pfnBioStreamCreate = Marshal.GetFunctionPointerForDelegate(s_BioStreamCreate);
+    internal static readonly IntPtr pfnBioStreamDestroy = Marshal.GetFunctionPointerForDelegate(s_BioStreamDestroy);
+    internal static readonly IntPtr pfnBioStreamCallbackCtrl = Marshal.GetFunctionPointerForDelegate(s_BioStreamCallbackCtrl);
 
     internal static unsafe int BioStreamCtrl(bio_st* h, int cmd, int larg, void* parg)
     {
@@ -74,7 +74,7 @@ internal partial class Module1
     internal static unsafe int BioStreamCallbackCtrl(bio_st* h, int cmd, int larg, void* parg) { return 0; }
 
     // append to the FIFO, growing its buffer as needed
-    internal static unsafe int bwa(BioStream* h, void* data, uint len)
+    internal static unsafe int BioStreamAppend(BioStream* h, void* data, uint len)
     {
         int held = h->iBytesRead;
         if ((long)held + len > h->nBufferSize)
@@ -100,7 +100,7 @@ internal partial class Module1
     }
 
     // take from the head of the FIFO
-    internal static unsafe int bvz(BioStream* h, void* data, uint len)
+    internal static unsafe int BioStreamTake(BioStream* h, void* data, uint len)
     {
         int held = h->iBytesRead;
         if ((held == 0))

@@ -15,21 +15,21 @@ internal partial class Module1
     [FixedAddressValueType()]
     internal static bool awy;
     [FixedAddressValueType()]
-    internal static bool awz;
+    internal static bool initFlag;
     [FixedAddressValueType()]
     internal static bool axa;
     [FixedAddressValueType()]
-    internal static int axb;
+    internal static int initializedDomainCount;
     [FixedAddressValueType()]
     internal static bool axj;
     [FixedAddressValueType()]
-    internal static uint axp;
+    internal static uint __exit_list_size;
     [FixedAddressValueType()]
-    internal unsafe static delegate*<void>* axq;
+    internal unsafe static delegate*<void>* __onexitbegin_m;
     [FixedAddressValueType()]
-    internal unsafe static delegate*<void>* axr;
+    internal unsafe static delegate*<void>* __onexitend_m;
     [FixedAddressValueType()]
-    internal static __enative_startup_state axv;
+    internal static __enative_startup_state __native_startup_state;
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
     public unsafe extern static int _atexit_m(delegate*<void> p0);
@@ -44,7 +44,7 @@ internal partial class Module1
     public extern static void _exit_callback();
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
-    public extern static void axy(int p0);
+    public extern static void AtlThrow(int p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
     public extern static bool ccx();
@@ -68,7 +68,7 @@ internal partial class Module1
     public extern static bool ced();
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void cep(adj* p0, System.Object p1);
+    public unsafe extern static void RootHandleAssign(RootHandle* p0, System.Object p1);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
     public extern static void ceh();

@@ -30,7 +30,7 @@ internal partial class Module1
     [FixedAddressValueType()]
     internal static uint __exit_list_size_app_domain;
     [FixedAddressValueType()]
-    internal static adj rootHandle;
+    internal static RootHandle rootHandle;
     [FixedAddressValueType()]
     internal unsafe static delegate*<void>* __onexitbegin_app_domain;
     [FixedAddressValueType()]
@@ -590,28 +590,28 @@ internal partial class Module1
     public unsafe extern static void HeapBufDestruct(CHeapBuf* p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static yn* ServerObjectConstruct(yn* p0, IFTPServer* p1);
+    public unsafe extern static ServerObject* ServerObjectConstruct(ServerObject* p0, IFTPServer* p1);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void ServerObjectDestruct(yn* p0);
+    public unsafe extern static void ServerObjectDestruct(ServerObject* p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static yo* CertificateCollectionObjectConstruct(yo* p0, IFTPCertificateCollection* p1);
+    public unsafe extern static CertificateCollectionObject* CertificateCollectionObjectConstruct(CertificateCollectionObject* p0, IFTPCertificateCollection* p1);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void CertificateCollectionObjectDestruct(yo* p0);
+    public unsafe extern static void CertificateCollectionObjectDestruct(CertificateCollectionObject* p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static yp* CertificateObjectConstruct(yp* p0, IFTPCertificate* p1);
+    public unsafe extern static CertificateObject* CertificateObjectConstruct(CertificateObject* p0, IFTPCertificate* p1);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void CertificateObjectDestruct(yp* p0);
+    public unsafe extern static void CertificateObjectDestruct(CertificateObject* p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static yq* TrustedAuthObjectConstruct(yq* p0, IFTPTrustedAuthCollection* p1);
+    public unsafe extern static TrustedAuthObject* TrustedAuthObjectConstruct(TrustedAuthObject* p0, IFTPTrustedAuthCollection* p1);
 
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void TrustedAuthObjectDestruct(yq* p0);
+    public unsafe extern static void TrustedAuthObjectDestruct(TrustedAuthObject* p0);
 
     [DllImport("CRYPTO", EntryPoint = "#674", SetLastError = true, CallingConvention = CallingConvention.Cdecl), MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity()]
     public unsafe extern static void ERR_print_errors(bio_st* p0);
@@ -938,7 +938,7 @@ internal partial class Module1
         *((char**)h) = copy;
         if ((source != null) && (copy == null))
         {
-            axy(-2147024882);
+            AtlThrow(-2147024882);
         }
         return h;
     }
@@ -967,7 +967,7 @@ internal partial class Module1
         {
             *((ushort*)h) = 10;
             *((int*)((byte*)h + 8)) = hr;
-            axy(hr);
+            AtlThrow(hr);
         }
         return h;
     }
@@ -985,7 +985,7 @@ internal partial class Module1
         {
             *((ushort*)h) = 10;
             *((int*)((byte*)h + 8)) = hr;
-            axy(hr);
+            AtlThrow(hr);
         }
         return;
     }
@@ -1094,8 +1094,8 @@ internal partial class Module1
 
     internal static unsafe int StringVPrintfWorkerA(sbyte* pszDest, uint cchDest, sbyte* pszFormat, sbyte* argList)
     {
-        uint uVar2;
-        int iVar6;
+        uint cchMax;
+        int nWritten;
         int hr = 0;
         if ((cchDest == 0))
         {
@@ -1103,18 +1103,18 @@ internal partial class Module1
         }
         else
         {
-            uVar2 = cchDest - 1;
-            iVar6 = _vsnprintf_s(pszDest, cchDest, uVar2, pszFormat, argList);
-            if ((iVar6 >= 0) && ((uint)iVar6 <= uVar2))
+            cchMax = cchDest - 1;
+            nWritten = _vsnprintf_s(pszDest, cchDest, cchMax, pszFormat, argList);
+            if ((nWritten >= 0) && ((uint)nWritten <= cchMax))
             {
-                if ((iVar6 == (int)uVar2))
+                if ((nWritten == (int)cchMax))
                 {
-                    pszDest[uVar2] = 0;
+                    pszDest[cchMax] = 0;
                 }
             }
             else
             {
-                pszDest[uVar2] = 0;
+                pszDest[cchMax] = 0;
                 hr = -2147024774;
             }
         }
@@ -1188,7 +1188,7 @@ internal partial class Module1
 
     internal static unsafe int BioStreamWrite(bio_st* h, sbyte* buf, int num)
     {
-        int result = bwa(*((BioStream**)((byte*)h + 32)), (void*)buf, (uint)num);
+        int result = BioStreamAppend(*((BioStream**)((byte*)h + 32)), (void*)buf, (uint)num);
         uint failed = (uint)(result & int.MinValue);
         if ((failed != 0))
         {
@@ -1217,7 +1217,7 @@ internal partial class Module1
 
     internal static unsafe int BioStreamRead(bio_st* h, sbyte* buf, int size)
     {
-        int result = bvz(*((BioStream**)((byte*)h + 32)), (void*)buf, (uint)size);
+        int result = BioStreamTake(*((BioStream**)((byte*)h + 32)), (void*)buf, (uint)size);
         uint failed = (uint)(result & int.MinValue);
         if ((failed != 0))
         {
@@ -1262,14 +1262,14 @@ internal partial class Module1
         {
             *((void**)method + 1) = pBioStream;
             *((nint*)method) = 1300;
-            *((void**)method + 2) = (void*)asc;
-            *((void**)method + 3) = (void*)asd;
+            *((void**)method + 2) = (void*)pfnBioStreamWrite;
+            *((void**)method + 3) = (void*)pfnBioStreamRead;
             *((void**)method + 4) = null;
             *((void**)method + 5) = null;
-            *((void**)method + 6) = (void*)asa;
-            *((void**)method + 7) = (void*)arz;
-            *((void**)method + 8) = (void*)ase;
-            *((void**)method + 9) = (void*)asb;
+            *((void**)method + 6) = (void*)pfnBioStreamCtrl;
+            *((void**)method + 7) = (void*)pfnBioStreamCreate;
+            *((void**)method + 8) = (void*)pfnBioStreamDestroy;
+            *((void**)method + 9) = (void*)pfnBioStreamCallbackCtrl;
         }
         return method;
     }
@@ -1414,7 +1414,7 @@ internal partial class Module1
     internal static bool ShouldInitialize()
     {
         int needed;
-        if (((ccx() && (!awy)) || ((ccy() && (!axa)) && (axv == ((__enative_startup_state)(0))))))
+        if (((ccx() && (!awy)) || ((ccy() && (!axa)) && (__native_startup_state == ((__enative_startup_state)(0))))))
         {
             needed = 1;
         }
@@ -1426,7 +1426,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool GetInitFlag() { return awz; }
+    internal static bool GetInitFlag() { return initFlag; }
 
     internal static void ResetInitialized() { initialized = 0; }
 
@@ -1442,12 +1442,12 @@ internal partial class Module1
 
     internal static void ResetInitProgress1() { initProgress1 = ((Progress.State)(0)); }
 
-    internal static unsafe void InitializeDefaultDomain(LanguageSupport* h) { GcRootAssign((adf*)h, (new string(((System.Char[])"The C++ module failed to load while attempting to initialize the default appdomain.\n".ToCharArray())))); cdb(); }
+    internal static unsafe void InitializeDefaultDomain(LanguageSupport* h) { GcRootAssign((GcRoot*)h, (new string(((System.Char[])"The C++ module failed to load while attempting to initialize the default appdomain.\n".ToCharArray())))); cdb(); }
 
     [DebuggerStepThrough()]
     internal static unsafe void InitializeUninitializer(LanguageSupport* h)
     {
-        GcRootAssign((adf*)h, (new string(((System.Char[])"The C++ module failed to load during registration for the unload events.\n".ToCharArray()))));
+        GcRootAssign((GcRoot*)h, (new string(((System.Char[])"The C++ module failed to load during registration for the unload events.\n".ToCharArray()))));
         RegisterDomainUnload(OnDomainUnload);
     }
 
@@ -1460,7 +1460,7 @@ internal partial class Module1
         if ((axj))
         {
             _cexit();
-            axv = ((__enative_startup_state)(0));
+            __native_startup_state = ((__enative_startup_state)(0));
             axj = false;
         }
         axa = false;
@@ -1472,7 +1472,7 @@ internal partial class Module1
     {
         if (((initialized != 0) && (Interlocked.Exchange(ref uninitialized, 1) == 0)))
         {
-            bool isLast = Interlocked.Decrement(ref axb) == 0;
+            bool isLast = Interlocked.Decrement(ref initializedDomainCount) == 0;
             _app_exit_callback();
             if ((isLast))
             {
@@ -1486,7 +1486,7 @@ internal partial class Module1
     {
         try
         {
-            bool isLast = Interlocked.Decrement(ref axb) == 0;
+            bool isLast = Interlocked.Decrement(ref initializedDomainCount) == 0;
             CallAppExitCallback();
             if ((isLast))
             {
@@ -1510,14 +1510,14 @@ internal partial class Module1
         RuntimeHelpers.PrepareConstrainedRegions();
         try
         {
-            GcRootAssign((adf*)h, (new string(((System.Char[])"The C++ module failed to load.\n".ToCharArray()))));
+            GcRootAssign((GcRoot*)h, (new string(((System.Char[])"The C++ module failed to load.\n".ToCharArray()))));
             RuntimeHelpers.PrepareConstrainedRegions();
             try
             {
             }
             finally
             {
-                Interlocked.Increment(ref axb);
+                Interlocked.Increment(ref initializedDomainCount);
                 flag = true;
             }
             cdp(h);
@@ -1528,7 +1528,7 @@ internal partial class Module1
             {
                 Cleanup(h, ex);
             }
-            ThrowModuleLoadException(GcRootGet((adf*)h), ex);
+            ThrowModuleLoadException(GcRootGet((GcRoot*)h), ex);
         }
         catch
         {
@@ -1536,20 +1536,20 @@ internal partial class Module1
             {
                 Cleanup(h, null);
             }
-            ThrowModuleLoadException(GcRootGet((adf*)h), (System.Exception)null);
+            ThrowModuleLoadException(GcRootGet((GcRoot*)h), (System.Exception)null);
         }
     }
 
     internal static unsafe LanguageSupport* LanguageSupportConstruct(LanguageSupport* h)
     {
-        GcRootConstruct((adf*)h);
+        GcRootConstruct((GcRoot*)h);
         return h;
     }
 
-    internal static unsafe void LanguageSupportDestruct(LanguageSupport* h) { GcRootDestruct((adf*)h); }
+    internal static unsafe void LanguageSupportDestruct(LanguageSupport* h) { GcRootDestruct((GcRoot*)h); }
 
     [DebuggerStepThrough]
-    internal static unsafe adf* GcRootConstruct(adf* h)
+    internal static unsafe GcRoot* GcRootConstruct(GcRoot* h)
     {
         System.IntPtr handle = (System.IntPtr)GCHandle.Alloc(null);
         *((void**)h) = handle.ToPointer();
@@ -1557,7 +1557,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal static unsafe void GcRootDestruct(adf* h)
+    internal static unsafe void GcRootDestruct(GcRoot* h)
     {
         System.IntPtr pointer = new System.IntPtr(*((int*)h));
         GCHandle handle = ((GCHandle)(pointer));
@@ -1566,7 +1566,7 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal static unsafe adf* GcRootAssign(adf* h, string t)
+    internal static unsafe GcRoot* GcRootAssign(GcRoot* h, string t)
     {
         System.IntPtr pointer = new System.IntPtr(*((int*)h));
         GCHandle handle = ((GCHandle)(pointer));
@@ -1574,7 +1574,7 @@ internal partial class Module1
         return h;
     }
 
-    internal static unsafe string GcRootGet(adf* h)
+    internal static unsafe string GcRootGet(GcRoot* h)
     {
         System.IntPtr pointer = new System.IntPtr(*((int*)h));
         GCHandle handle = ((GCHandle)(pointer));
@@ -1601,9 +1601,9 @@ internal partial class Module1
         if ((ready == expected))
         {
             System.IntPtr block = Marshal.AllocHGlobal(128);
-            axq = (delegate*<void>*)_encode_pointer(block.ToPointer());
-            axr = axq;
-            axp = 32;
+            __onexitbegin_m = (delegate*<void>*)_encode_pointer(block.ToPointer());
+            __onexitend_m = __onexitbegin_m;
+            __exit_list_size = 32;
             result = 1;
         }
         else
@@ -1629,14 +1629,14 @@ internal partial class Module1
     }
 
     [DebuggerStepThrough]
-    internal static unsafe void RootHandleConstruct(adj* h, System.Object value)
+    internal static unsafe void RootHandleConstruct(RootHandle* h, System.Object value)
     {
         *((int*)h) = 0;
-        cep(h, value);
+        RootHandleAssign(h, value);
     }
 
     [DebuggerStepThrough]
-    internal static unsafe System.ValueType RootHandleGet(adj* h)
+    internal static unsafe System.ValueType RootHandleGet(RootHandle* h)
     {
         uint handle = (uint)*((int*)h);
         if ((handle != 0))

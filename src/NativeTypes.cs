@@ -138,10 +138,10 @@ public struct INTFServer { }
 public struct INotificationClient { }
 public struct IParseNotification { }
 public struct CHeapBuf { }
-public struct yn { }
-public struct yo { }
-public struct yp { }
-public struct yq { }
+public struct ServerObject { }
+public struct CertificateCollectionObject { }
+public struct CertificateObject { }
+public struct TrustedAuthObject { }
 
 // Win32 and the C runtime
 public struct _EXCEPTION_POINTERS { }
@@ -173,8 +173,8 @@ namespace ATL
 namespace CrtImplementationDetails
 {
 	public struct LanguageSupport { }
-	public struct adf { }
-	public struct adj { }
+	public struct GcRoot { }
+	public struct RootHandle { }
 	internal class ThisModule { }
 
 	internal class Progress
