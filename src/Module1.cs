@@ -9,6 +9,7 @@ using System.Security;
 using System.Threading;
 using ATL;
 using SSLApi;
+using SSLApi.Common.Misc;
 using CrtImplementationDetails;
 
 internal partial class Module1
@@ -957,7 +958,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool ComBstrIsNull(CComBSTR* h) { return (((*((int*)h)) == 0) ? 1 : 0) != 0; }
+    internal static unsafe bool ComBstrIsNull(CComBSTR* h) { return *((int*)h) == 0; }
 
     internal static unsafe CComVariant* ComVariantCopyConstruct(CComVariant* h, CComVariant* varSrc)
     {
@@ -974,8 +975,7 @@ internal partial class Module1
 
     internal static unsafe int ComVariantInternalCopy(CComVariant* h, tagVARIANT* pSrc)
     {
-        int hr = VariantCopy((tagVARIANT*)h, pSrc);
-        return hr;
+        return VariantCopy((tagVARIANT*)h, pSrc);
     }
 
     internal static unsafe void ComVariantCopyOrThrow(CComVariant* h, tagVARIANT* pSrc)
@@ -987,7 +987,6 @@ internal partial class Module1
             *((int*)((byte*)h + 8)) = hr;
             AtlThrow(hr);
         }
-        return;
     }
 
     internal static unsafe CHandle* HandleMoveConstruct(CHandle* t, CHandle* h)
@@ -1001,7 +1000,6 @@ internal partial class Module1
     internal static unsafe void HandleAttach(CHandle* t, void* h)
     {
         *((void**)t) = h;
-        return;
     }
 
     internal static unsafe void* HandleDetach(CHandle* h)
@@ -1013,7 +1011,7 @@ internal partial class Module1
 
     internal static unsafe CAtlReleaseManagedClassFactories* ReleaseManagedClassFactoriesConstruct(CAtlReleaseManagedClassFactories* h) { return h; }
 
-    internal static unsafe void RegisterAtExit1() { _atexit_m((delegate*<void>)(&azw)); }
+    internal static unsafe void RegisterAtExit1() { _atexit_m(&azw); }
 
     internal static unsafe CRegKey* RegKeyMoveConstruct(CRegKey* h, CRegKey* key)
     {
@@ -1033,7 +1031,6 @@ internal partial class Module1
     internal static unsafe void RegKeyAttach(CRegKey* h, HKEY__* hKey)
     {
         *((HKEY__**)h) = hKey;
-        return;
     }
 
     internal static unsafe CriticalSection* CriticalSectionConstruct(CriticalSection* h)
@@ -1042,12 +1039,12 @@ internal partial class Module1
         return h;
     }
 
-    internal static unsafe void CriticalSectionDestruct(CriticalSection* h) { DeleteCriticalSection((_RTL_CRITICAL_SECTION*)h); return; }
+    internal static unsafe void CriticalSectionDestruct(CriticalSection* h) { DeleteCriticalSection((_RTL_CRITICAL_SECTION*)h); }
 
     internal static unsafe void* CriticalSectionDelete(CriticalSection* h, uint t)
     {
         DeleteCriticalSection((_RTL_CRITICAL_SECTION*)h);
-        if (((t & 1) != 0))
+        if ((t & 1) != 0)
         {
             delete(h);
             return h;
@@ -1060,35 +1057,35 @@ internal partial class Module1
 
     internal static unsafe sbyte* _tcsncpy(sbyte* _Dst, sbyte* _Source, uint _Count) { return (sbyte*)_mbsnbcpy((byte*)_Dst, (byte*)_Source, _Count); }
 
-    internal static unsafe void RegisterAtExit2() { _atexit_m((delegate*<void>)(&bbp)); }
+    internal static unsafe void RegisterAtExit2() { _atexit_m(&bbp); }
 
     internal static unsafe int AsymmetricKey_KeyLoader_PassCB(sbyte* pszBuf, int nLen, int nRW, void* pUserData)
     {
         _mbsnbcpy((byte*)pszBuf, (byte*)pUserData, (uint)nLen);
         sbyte* end = pszBuf;
-        if ((*pszBuf != 0))
+        if (*pszBuf != 0)
         {
             do
             {
                 end = end + 1;
-            } while ((*end != 0));
+            } while (*end != 0);
         }
         return (int)(end - pszBuf);
     }
 
-    internal static unsafe void RegisterAtExit3() { _atexit_m((delegate*<void>)(&bcx)); }
+    internal static unsafe void RegisterAtExit3() { _atexit_m(&bcx); }
 
-    internal static unsafe void RegisterAtExit4() { _atexit_m((delegate*<void>)(&bef)); }
+    internal static unsafe void RegisterAtExit4() { _atexit_m(&bef); }
 
-    internal static unsafe void CriticalSectionEnter(CriticalSection* h) { EnterCriticalSection((_RTL_CRITICAL_SECTION*)h); return; }
+    internal static unsafe void CriticalSectionEnter(CriticalSection* h) { EnterCriticalSection((_RTL_CRITICAL_SECTION*)h); }
 
-    internal static unsafe void CriticalSectionLeave(CriticalSection* h) { LeaveCriticalSection((_RTL_CRITICAL_SECTION*)h); return; }
+    internal static unsafe void CriticalSectionLeave(CriticalSection* h) { LeaveCriticalSection((_RTL_CRITICAL_SECTION*)h); }
 
-    internal static unsafe void RegisterAtExit5() { _atexit_m((delegate*<void>)(&bfs)); }
+    internal static unsafe void RegisterAtExit5() { _atexit_m(&bfs); }
 
     internal static unsafe void* __InlineInterlockedCompareExchangePointer(void** Destination, void* ExChange, void* Comperand) { return (void*)InterlockedCompareExchange((int*)Destination, (int)ExChange, (int)Comperand); }
 
-    internal static unsafe void RegisterAtExit6() { _atexit_m((delegate*<void>)(&bhb)); }
+    internal static unsafe void RegisterAtExit6() { _atexit_m(&bhb); }
 
     internal static unsafe void* _CrtInterlockedExchangePointer(void** pp, void* pNew) { return (void*)InterlockedExchange((int*)pp, (int)pNew); }
 
@@ -1097,7 +1094,7 @@ internal partial class Module1
         uint cchMax;
         int nWritten;
         int hr = 0;
-        if ((cchDest == 0))
+        if (cchDest == 0)
         {
             hr = -2147024809;
         }
@@ -1107,7 +1104,7 @@ internal partial class Module1
             nWritten = _vsnprintf_s(pszDest, cchDest, cchMax, pszFormat, argList);
             if ((nWritten >= 0) && ((uint)nWritten <= cchMax))
             {
-                if ((nWritten == (int)cchMax))
+                if (nWritten == (int)cchMax)
                 {
                     pszDest[cchMax] = 0;
                 }
@@ -1121,41 +1118,41 @@ internal partial class Module1
         return hr;
     }
 
-    internal static unsafe void RegisterAtExit7() { _atexit_m((delegate*<void>)(&bij)); }
+    internal static unsafe void RegisterAtExit7() { _atexit_m(&bij); }
 
     internal static unsafe char* wcsrchr(char* _Str, [MarshalAs(UnmanagedType.U2)] char _Ch) { return NativeWcsrchr(_Str, _Ch); }
 
-    internal static unsafe void RegisterAtExit8() { _atexit_m((delegate*<void>)(&bjr)); }
+    internal static unsafe void RegisterAtExit8() { _atexit_m(&bjr); }
 
-    internal static unsafe void RegisterAtExit9() { _atexit_m((delegate*<void>)(&bkz)); }
+    internal static unsafe void RegisterAtExit9() { _atexit_m(&bkz); }
 
-    internal static unsafe void RegisterAtExit10() { _atexit_m((delegate*<void>)(&bmh)); }
+    internal static unsafe void RegisterAtExit10() { _atexit_m(&bmh); }
 
-    internal static unsafe void RegisterAtExit11() { _atexit_m((delegate*<void>)(&bnp)); }
+    internal static unsafe void RegisterAtExit11() { _atexit_m(&bnp); }
 
-    internal static unsafe void RegisterAtExit12() { _atexit_m((delegate*<void>)(&box)); }
+    internal static unsafe void RegisterAtExit12() { _atexit_m(&box); }
 
-    internal static unsafe void RegisterAtExit13() { _atexit_m((delegate*<void>)(&bqf)); }
+    internal static unsafe void RegisterAtExit13() { _atexit_m(&bqf); }
 
-    internal static unsafe void RegisterAtExit14() { _atexit_m((delegate*<void>)(&brn)); }
+    internal static unsafe void RegisterAtExit14() { _atexit_m(&brn); }
 
-    internal static unsafe void RegisterAtExit15() { _atexit_m((delegate*<void>)(&bsv)); }
+    internal static unsafe void RegisterAtExit15() { _atexit_m(&bsv); }
 
-    internal static unsafe void RegisterAtExit16() { _atexit_m((delegate*<void>)(&bud)); }
+    internal static unsafe void RegisterAtExit16() { _atexit_m(&bud); }
 
-    internal static unsafe void RegisterAtExit17() { _atexit_m((delegate*<void>)(&bvm)); }
+    internal static unsafe void RegisterAtExit17() { _atexit_m(&bvm); }
 
     internal static unsafe int BioStreamGetSize(BioStream* h) { return h->iBytesRead; }
 
     internal static unsafe void* BioStreamDelete(BioStream* h, uint t)
     {
-        void* buffer = *((void**)h);
-        if ((buffer != null))
+        void* buffer = h->pBuffer;
+        if (buffer != null)
         {
             VirtualFree(buffer, 0, 32768);
-            *((void**)h) = null;
+            h->pBuffer = null;
         }
-        if (((t & 1) != 0))
+        if ((t & 1) != 0)
         {
             delete(h);
             return h;
@@ -1170,10 +1167,10 @@ internal partial class Module1
     {
         if ((rc & int.MinValue) != 0)
         {
-            uint code = (uint)(rc & int.MaxValue);
-            if ((code != 1))
+            BioReturnCode code = (BioReturnCode)(rc & int.MaxValue);
+            if (code != BioReturnCode.BIO_WANT_READ)
             {
-                if ((code == 2))
+                if (code == BioReturnCode.BIO_WANT_WRITE)
                 {
                     *((int*)((byte*)pBio + 0x14)) = *((int*)((byte*)pBio + 0x14)) | 2;
                 }
@@ -1183,19 +1180,18 @@ internal partial class Module1
                 *((int*)((byte*)pBio + 0x14)) = *((int*)((byte*)pBio + 0x14)) | 1;
             }
         }
-        return;
     }
 
     internal static unsafe int BioStreamWrite(bio_st* h, sbyte* buf, int num)
     {
-        int result = BioStreamAppend(*((BioStream**)((byte*)h + 32)), (void*)buf, (uint)num);
+        int result = BioStreamAppend(*((BioStream**)((byte*)h + 32)), buf, (uint)num);
         uint failed = (uint)(result & int.MinValue);
-        if ((failed != 0))
+        if (failed != 0)
         {
-            uint code = (uint)(result & int.MaxValue);
-            if ((code != 1))
+            BioReturnCode code = (BioReturnCode)(result & int.MaxValue);
+            if (code != BioReturnCode.BIO_WANT_READ)
             {
-                if ((code == 2))
+                if (code == BioReturnCode.BIO_WANT_WRITE)
                 {
                     *((int*)((byte*)h + 20)) = *((int*)((byte*)h + 20)) | 2;
                 }
@@ -1205,7 +1201,7 @@ internal partial class Module1
                 *((int*)((byte*)h + 20)) = *((int*)((byte*)h + 20)) | 1;
             }
         }
-        if ((failed != 0))
+        if (failed != 0)
         {
             return -1;
         }
@@ -1217,14 +1213,14 @@ internal partial class Module1
 
     internal static unsafe int BioStreamRead(bio_st* h, sbyte* buf, int size)
     {
-        int result = BioStreamTake(*((BioStream**)((byte*)h + 32)), (void*)buf, (uint)size);
+        int result = BioStreamTake(*((BioStream**)((byte*)h + 32)), buf, (uint)size);
         uint failed = (uint)(result & int.MinValue);
-        if ((failed != 0))
+        if (failed != 0)
         {
-            uint code = (uint)(result & int.MaxValue);
-            if ((code != 1))
+            BioReturnCode code = (BioReturnCode)(result & int.MaxValue);
+            if (code != BioReturnCode.BIO_WANT_READ)
             {
-                if ((code == 2))
+                if (code == BioReturnCode.BIO_WANT_WRITE)
                 {
                     *((int*)((byte*)h + 20)) = *((int*)((byte*)h + 20)) | 2;
                 }
@@ -1234,7 +1230,7 @@ internal partial class Module1
                 *((int*)((byte*)h + 20)) = *((int*)((byte*)h + 20)) | 1;
             }
         }
-        if ((failed != 0))
+        if (failed != 0)
         {
             return -1;
         }
@@ -1246,19 +1242,9 @@ internal partial class Module1
 
     internal static unsafe bio_method_st* CreateBioMethod(BioStream* pBioStream)
     {
-        byte hasStream;
-        if ((pBioStream == null))
-        {
-            hasStream = 0;
-        }
-        else
-        {
-            hasStream = 1;
-        }
-        byte check = hasStream;
-        Debug.Assert(check != 0);
+        Debug.Assert(pBioStream != null);
         bio_method_st* method = (bio_method_st*)@new((uint)(10 * sizeof(void*)));
-        if ((method != null))
+        if (method != null)
         {
             *((void**)method + 1) = pBioStream;
             *((nint*)method) = 1300;
@@ -1278,151 +1264,89 @@ internal partial class Module1
     {
         h->iBytesRead = 0;
         h->nBufferSize = 8192;
-        *((void**)h) = VirtualAlloc(null, (uint)8192, 4096, 4);
+        h->pBuffer = VirtualAlloc(null, 8192, 4096, 4);
         return h;
     }
 
     internal static unsafe void BioStreamDestruct(BioStream* h)
     {
-        void* buffer = *((void**)h);
-        if ((buffer != null))
+        void* buffer = h->pBuffer;
+        if (buffer != null)
         {
             VirtualFree(buffer, 0, 32768);
-            *((void**)h) = null;
+            h->pBuffer = null;
         }
-        return;
     }
 
     internal static unsafe char* wcschr(char* _Str, [MarshalAs(UnmanagedType.U2)] char _Ch) { return NativeWcschr(_Str, _Ch); }
 
-    internal static unsafe void RegisterAtExit18() { _atexit_m((delegate*<void>)(&bxi)); }
+    internal static unsafe void RegisterAtExit18() { _atexit_m(&bxi); }
 
     internal static unsafe int PasswordCallback(sbyte* buf, int size, int rwflag, void* userdata)
     {
         strncpy(buf, (sbyte*)userdata, (uint)size);
-        *((sbyte*)((buf + size) + -1)) = 0;
+        buf[size - 1] = 0;
         sbyte* end = buf;
-        if ((*buf != 0))
+        if (*buf != 0)
         {
             do
             {
                 end = end + 1;
-            } while ((*end != 0));
+            } while (*end != 0);
         }
         return (int)(end - buf);
     }
 
-    internal static unsafe void RegisterAtExit19() { _atexit_m((delegate*<void>)(&bys)); }
+    internal static unsafe void RegisterAtExit19() { _atexit_m(&bys); }
 
-    internal static unsafe void RegisterAtExit20() { _atexit_m((delegate*<void>)(&caa)); }
+    internal static unsafe void RegisterAtExit20() { _atexit_m(&caa); }
 
-    internal static unsafe void RegisterAtExit21() { _atexit_m((delegate*<void>)(&cbi)); }
+    internal static unsafe void RegisterAtExit21() { _atexit_m(&cbi); }
 
-    internal static unsafe void RegisterAtExit22() { _atexit_m((delegate*<void>)(&ccq)); }
+    internal static unsafe void RegisterAtExit22() { _atexit_m(&ccq); }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool HasDllMainReason()
     {
-        int reasonSet;
-        if ((__native_dllmain_reason == 0xFFFFFFFF))
-        {
-            reasonSet = 0;
-        }
-        else
-        {
-            reasonSet = 1;
-        }
-        return ((reasonSet == 0) ? 0 : 1) != 0;
+        return __native_dllmain_reason != 0xFFFFFFFF;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool IsProcessAttach() { return ((__native_dllmain_reason == 1) ? 1 : 0) != 0; }
+    internal static bool IsProcessAttach() { return __native_dllmain_reason == 1; }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool IsProcessDetach() { return ((__native_dllmain_reason == 0) ? 1 : 0) != 0; }
+    internal static bool IsProcessDetach() { return __native_dllmain_reason == 0; }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool HasVcclritReason()
     {
-        int reasonSet;
-        if ((__native_vcclrit_reason == 0xFFFFFFFF))
-        {
-            reasonSet = 0;
-        }
-        else
-        {
-            reasonSet = 1;
-        }
-        return ((reasonSet == 0) ? 0 : 1) != 0;
+        return __native_vcclrit_reason != 0xFFFFFFFF;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsSafeForInitialization()
     {
-        int dllMainSet;
-        if ((__native_dllmain_reason == 0xFFFFFFFF))
-        {
-            dllMainSet = 0;
-        }
-        else
-        {
-            dllMainSet = 1;
-        }
-        if (((dllMainSet == 0) ? 1 : 0) != 0)
+        if (__native_dllmain_reason == 0xFFFFFFFF)
         {
             return true;
         }
-        int vcclritSet;
-        if ((__native_vcclrit_reason == 0xFFFFFFFF))
-        {
-            vcclritSet = 0;
-        }
-        else
-        {
-            vcclritSet = 1;
-        }
-        if (((vcclritSet == 0) ? 0 : 1) != 0)
+        if (__native_vcclrit_reason != 0xFFFFFFFF)
         {
             return true;
         }
-        int outsideLoader;
-        if ((((__native_dllmain_reason == 1) ? 1 : 0) == 0))
-        {
-            if ((((__native_dllmain_reason == 0) ? 1 : 0) == 0))
-            {
-                outsideLoader = 1;
-            }
-            else
-            {
-                outsideLoader = 0;
-            }
-        }
-        else
-        {
-            outsideLoader = 0;
-        }
-        return ((outsideLoader == 0) ? 0 : 1) != 0;
+        return __native_dllmain_reason != 1 && __native_dllmain_reason != 0;
     }
 
     internal static unsafe int KeepAliveCallback(void* cookie)
     {
-        GC.KeepAlive((object)int.MaxValue);
+        GC.KeepAlive(int.MaxValue);
         return 0;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool ShouldInitialize()
     {
-        int needed;
-        if (((ccx() && (!awy)) || ((ccy() && (!axa)) && (__native_startup_state == ((__enative_startup_state)(0))))))
-        {
-            needed = 1;
-        }
-        else
-        {
-            needed = 0;
-        }
-        return ((needed == 0) ? 0 : 1) != 0;
+        return (ccx() && !awy) || (ccy() && !axa && __native_startup_state == __enative_startup_state.__uninitialized);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -1434,20 +1358,20 @@ internal partial class Module1
 
     internal static void ResetStateFlag() { stateFlag = false; }
 
-    internal static void ResetInitProgress3() { initProgress3 = ((Progress.State)(0)); }
+    internal static void ResetInitProgress3() { initProgress3 = Progress.State.NotStarted; }
 
-    internal static void ResetInitProgress2() { initProgress2 = ((Progress.State)(0)); }
+    internal static void ResetInitProgress2() { initProgress2 = Progress.State.NotStarted; }
 
-    internal static void ResetInitProgress4() { initProgress4 = ((Progress.State)(0)); }
+    internal static void ResetInitProgress4() { initProgress4 = Progress.State.NotStarted; }
 
-    internal static void ResetInitProgress1() { initProgress1 = ((Progress.State)(0)); }
+    internal static void ResetInitProgress1() { initProgress1 = Progress.State.NotStarted; }
 
-    internal static unsafe void InitializeDefaultDomain(LanguageSupport* h) { GcRootAssign((GcRoot*)h, (new string(((System.Char[])"The C++ module failed to load while attempting to initialize the default appdomain.\n".ToCharArray())))); cdb(); }
+    internal static unsafe void InitializeDefaultDomain(LanguageSupport* h) { GcRootAssign((GcRoot*)h, "The C++ module failed to load while attempting to initialize the default appdomain.\n"); cdb(); }
 
     [DebuggerStepThrough()]
     internal static unsafe void InitializeUninitializer(LanguageSupport* h)
     {
-        GcRootAssign((GcRoot*)h, (new string(((System.Char[])"The C++ module failed to load during registration for the unload events.\n".ToCharArray()))));
+        GcRootAssign((GcRoot*)h, "The C++ module failed to load during registration for the unload events.\n");
         RegisterDomainUnload(OnDomainUnload);
     }
 
@@ -1457,10 +1381,10 @@ internal partial class Module1
     {
         _exit_callback();
         awy = false;
-        if ((axj))
+        if (axj)
         {
             _cexit();
-            __native_startup_state = ((__enative_startup_state)(0));
+            __native_startup_state = __enative_startup_state.__uninitialized;
             axj = false;
         }
         axa = false;
@@ -1470,11 +1394,11 @@ internal partial class Module1
     [PrePrepareMethod, ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     internal static void OnDomainUnload(System.Object source, EventArgs arguments)
     {
-        if (((initialized != 0) && (Interlocked.Exchange(ref uninitialized, 1) == 0)))
+        if (initialized != 0 && Interlocked.Exchange(ref uninitialized, 1) == 0)
         {
             bool isLast = Interlocked.Decrement(ref initializedDomainCount) == 0;
             _app_exit_callback();
-            if ((isLast))
+            if (isLast)
             {
                 cds();
             }
@@ -1488,7 +1412,7 @@ internal partial class Module1
         {
             bool isLast = Interlocked.Decrement(ref initializedDomainCount) == 0;
             CallAppExitCallback();
-            if ((isLast))
+            if (isLast)
             {
                 cds();
             }
@@ -1510,7 +1434,7 @@ internal partial class Module1
         RuntimeHelpers.PrepareConstrainedRegions();
         try
         {
-            GcRootAssign((GcRoot*)h, (new string(((System.Char[])"The C++ module failed to load.\n".ToCharArray()))));
+            GcRootAssign((GcRoot*)h, "The C++ module failed to load.\n");
             RuntimeHelpers.PrepareConstrainedRegions();
             try
             {
@@ -1524,7 +1448,7 @@ internal partial class Module1
         }
         catch (Exception ex)
         {
-            if ((flag))
+            if (flag)
             {
                 Cleanup(h, ex);
             }
@@ -1532,11 +1456,11 @@ internal partial class Module1
         }
         catch
         {
-            if ((flag))
+            if (flag)
             {
                 Cleanup(h, null);
             }
-            ThrowModuleLoadException(GcRootGet((GcRoot*)h), (System.Exception)null);
+            ThrowModuleLoadException(GcRootGet((GcRoot*)h), null);
         }
     }
 
@@ -1560,7 +1484,7 @@ internal partial class Module1
     internal static unsafe void GcRootDestruct(GcRoot* h)
     {
         System.IntPtr pointer = new System.IntPtr(*((int*)h));
-        GCHandle handle = ((GCHandle)(pointer));
+        GCHandle handle = (GCHandle)pointer;
         handle.Free();
         *((int*)h) = 0;
     }
@@ -1569,7 +1493,7 @@ internal partial class Module1
     internal static unsafe GcRoot* GcRootAssign(GcRoot* h, string t)
     {
         System.IntPtr pointer = new System.IntPtr(*((int*)h));
-        GCHandle handle = ((GCHandle)(pointer));
+        GCHandle handle = (GCHandle)pointer;
         handle.Target = t;
         return h;
     }
@@ -1577,11 +1501,11 @@ internal partial class Module1
     internal static unsafe string GcRootGet(GcRoot* h)
     {
         System.IntPtr pointer = new System.IntPtr(*((int*)h));
-        GCHandle handle = ((GCHandle)(pointer));
+        GCHandle handle = (GCHandle)pointer;
         return (string)handle.Target;
     }
 
-    internal static unsafe void RegisterAppDomainAtExit() { _atexit_m_appdomain((delegate*<void>)(&ceh)); }
+    internal static unsafe void RegisterAppDomainAtExit() { _atexit_m_appdomain(&ceh); }
 
     [DebuggerStepThrough]
     [return: MarshalAs(UnmanagedType.U1)]
@@ -1595,10 +1519,7 @@ internal partial class Module1
     internal static unsafe int _initatexit_m()
     {
         int result;
-        bool expected = true;
-        int failure = 0;
-        bool ready = EnsureInitialized();
-        if ((ready == expected))
+        if (EnsureInitialized())
         {
             System.IntPtr block = Marshal.AllocHGlobal(128);
             __onexitbegin_m = (delegate*<void>*)_encode_pointer(block.ToPointer());
@@ -1608,7 +1529,7 @@ internal partial class Module1
         }
         else
         {
-            result = failure;
+            result = 0;
         }
         return result;
     }
@@ -1616,9 +1537,7 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal static unsafe int _initatexit_app_domain()
     {
-        bool expected = true;
-        bool ready = EnsureInitialized();
-        if ((ready == expected))
+        if (EnsureInitialized())
         {
             System.IntPtr block = Marshal.AllocHGlobal(128);
             __onexitbegin_app_domain = (delegate*<void>*)_encode_pointer(block.ToPointer());
@@ -1639,7 +1558,7 @@ internal partial class Module1
     internal static unsafe System.ValueType RootHandleGet(RootHandle* h)
     {
         uint handle = (uint)*((int*)h);
-        if ((handle != 0))
+        if (handle != 0)
         {
             System.IntPtr pointer = new System.IntPtr(handle);
             return (System.ValueType)GCHandle.FromIntPtr(pointer);
