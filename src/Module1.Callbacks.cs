@@ -62,7 +62,7 @@ internal partial class Module1
     internal static unsafe int BioStreamDestroy(bio_st* h)
     {
         BioStream* pIO = *((BioStream**)((byte*)h + 32));
-        if ((pIO != null))
+        if (pIO != null)
         {
             BioStreamDelete(pIO, 1);
             *((void**)((byte*)h + 32)) = null;
@@ -85,7 +85,7 @@ internal partial class Module1
                 size = size * 2;
             }
             void* buffer = VirtualAlloc(null, size, 4096, 4);
-            if ((buffer == null))
+            if (buffer == null)
             {
                 return int.MinValue | (int)SSLApi.Common.Misc.BioReturnCode.BIO_WANT_WRITE;
             }
@@ -103,7 +103,7 @@ internal partial class Module1
     internal static unsafe int BioStreamTake(BioStream* h, void* data, uint len)
     {
         int held = h->iBytesRead;
-        if ((held == 0))
+        if (held == 0)
         {
             return int.MinValue | (int)SSLApi.Common.Misc.BioReturnCode.BIO_WANT_READ;
         }

@@ -188,8 +188,8 @@ namespace SSLApi
 
 					// we're client by default, switch to server mode
 					// before we do our security handshake
-					NativeMethods.BIO_ctrl(m_pBIOWrite, 9, 1, null);
-					NativeMethods.BIO_ctrl(m_pBIORead, 9, 1, null);
+					NativeMethods.BIO_ctrl(m_pBIOWrite, NativeMethods.BIO_CTRL_SET_CLOSE, 1, null);
+					NativeMethods.BIO_ctrl(m_pBIORead, NativeMethods.BIO_CTRL_SET_CLOSE, 1, null);
 					NativeMethods.SSL_set_accept_state(m_pSSL);
 				}
 

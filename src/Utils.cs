@@ -386,7 +386,7 @@ namespace UtilAPI
 				return KeyType.DSA_KEY;
 			}
 				else
-					return Externals.EVP_PKEY_type(m_pKey->type) == Externals.EVP_PKEY_RSA ? KeyType.RSA_KEY : 0;
+					return Externals.EVP_PKEY_type(m_pKey->type) == Externals.EVP_PKEY_RSA ? KeyType.RSA_KEY : KeyType.EMPTY_KEY;
 		}
 
 		unsafe public string GetKeyName() 

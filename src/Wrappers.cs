@@ -137,8 +137,8 @@ namespace UtilAPI
 		{
 			if (null != m_pHost)
 			{
-				UInt32 @IPv4Address=(UInt32)pAddress.Address;
-				return (NativeMethods.ShouldDenyAccess(m_pHost, @IPv4Address)!=0)?true:false;
+				UInt32 IPv4Address=(UInt32)pAddress.Address;
+				return (NativeMethods.ShouldDenyAccess(m_pHost, IPv4Address)!=0)?true:false;
 			}
 			return false;
 		}
@@ -482,7 +482,7 @@ namespace UtilAPI
 
 			if (hr>=0)
 			{
-				if ((bInitSecurity))
+				if (bInitSecurity)
 				{
                     UInt32 capInfoFlags = 0x40;
 
@@ -527,11 +527,11 @@ namespace UtilAPI
 
 		private static Int32 _GetLogSeverity(LogSeverity severity)
 		{
-			if ((severity == LogSeverity.Info))
+			if (severity == LogSeverity.Info)
                 return 1;
-            else if ((severity == LogSeverity.Warning))
+            else if (severity == LogSeverity.Warning)
                 return 2;
-            else if ((severity == LogSeverity.Error))
+            else if (severity == LogSeverity.Error)
                 return 3;
 
 			return 0;
@@ -539,15 +539,15 @@ namespace UtilAPI
 
 		private static Int32 _GetLogType(LogType type)
 		{
-			if ((type == LogType.Completion))
+			if (type == LogType.Completion)
                 return 1;
-            else if ((type == LogType.UserError))
+            else if (type == LogType.UserError)
                 return 2;
-            else if ((type == LogType.OSError))
+            else if (type == LogType.OSError)
                 return 3;
-            else if ((type == LogType.NetError))
+            else if (type == LogType.NetError)
                 return 4;
-            else if ((type == LogType.ProtError))
+            else if (type == LogType.ProtError)
                 return 5;
 
 			return 0;
@@ -558,11 +558,11 @@ namespace UtilAPI
 			if (level == LogLevel.None) 
 				return 0;
 
-			if ((level == LogLevel.ErrorOnly))
+			if (level == LogLevel.ErrorOnly)
                 return 1;
-            else if ((level == LogLevel.Verbose))
+            else if (level == LogLevel.Verbose)
                 return 3;
-            else if ((level == LogLevel.Packet))
+            else if (level == LogLevel.Packet)
                 return 4;
 
 			return 2;
